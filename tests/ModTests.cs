@@ -88,15 +88,15 @@ namespace RemoveQuestTimers.Tests
         [Fact]
         public void ExpiryInfoPartIsNullOnlyForBadDelays()
         {
-            Assert.Null(new QuestPart_Delay { isBad = true, expiryInfoPart = "Expires in 2 days" }.ExpiryInfoPart);
-            Assert.Equal("Expires in 2 days", new QuestPart_Delay { expiryInfoPart = "Expires in 2 days" }.ExpiryInfoPart);
+            Assert.Null(new QuestPart_Delay { isBad = true, expiryInfoPart = "x" }.ExpiryInfoPart);
+            Assert.Equal("x", new QuestPart_Delay { expiryInfoPart = "x" }.ExpiryInfoPart);
         }
 
         [Fact]
         public void ExtraInspectStringIsNull()
         {
-            Assert.Null(new QuestPart_Delay { expiryInfoPartTip = "Expires in 2 days" }.ExtraInspectString());
-            Assert.Null(new QuestPart_WorldObjectTimeout { expiryInfoPartTip = "Leaves in 2 days" }.ExtraInspectString());
+            Assert.Null(new QuestPart_Delay { expiryInfoPartTip = "x" }.ExtraInspectString());
+            Assert.Null(new QuestPart_WorldObjectTimeout { expiryInfoPartTip = "x" }.ExtraInspectString());
         }
 
         [Fact]
