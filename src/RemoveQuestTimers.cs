@@ -30,7 +30,7 @@ namespace RemoveQuestTimers
         }
     }
 
-    // ---- Change 1: hide the "expires in X" label on quest giver descriptions ----
+    // ---- Hide the "expires in X" label on quest giver descriptions ----
     [HarmonyPatch(typeof(Quest), nameof(Quest.TicksUntilExpiry), MethodType.Getter)]
     internal static class Quest_TicksUntilExpiry_Patch
     {
@@ -44,7 +44,7 @@ namespace RemoveQuestTimers
         }
     }
 
-    // ---- Change 2: stop the quest-level delay from firing on timeout ----
+    // ---- Stop the quest-level delay from firing on timeout ----
     [HarmonyPatch(typeof(QuestPart_Delay), nameof(QuestPart_Delay.QuestPartTick))]
     internal static class QuestPart_Delay_QuestPartTick_Patch
     {
@@ -86,7 +86,7 @@ namespace RemoveQuestTimers
         }
     }
 
-    // ---- Change 3: scrub bad delays at the source ----
+    // ---- Scrub bad delays at the source ----
     // When a QuestPart_Delay with isBad=true gets added, clear its expiry labels and inspect targets.
     [HarmonyPatch(typeof(Quest), nameof(Quest.AddPart), new System.Type[] { typeof(QuestPart) })]
     internal static class Quest_AddPart_Patch
@@ -104,7 +104,7 @@ namespace RemoveQuestTimers
         }
     }
 
-    // ---- Change 3b: suppress the expiry info part of bad delays ----
+    // ---- Suppress the expiry info part of bad delays ----
     [HarmonyPatch(typeof(QuestPart_Delay), nameof(QuestPart_Delay.ExpiryInfoPart), MethodType.Getter)]
     internal static class QuestPart_Delay_ExpiryInfoPart_Patch
     {
@@ -123,7 +123,7 @@ namespace RemoveQuestTimers
         }
     }
 
-    // ---- Change 4: suppress the generic "target expires in N days" inspectString line ----
+    // ---- Suppress the generic "target expires in N days" inspectString line ----
     [HarmonyPatch(typeof(QuestPart_Delay), nameof(QuestPart_Delay.ExtraInspectString))]
     internal static class QuestPart_Delay_ExtraInspectString_Patch
     {
@@ -148,7 +148,7 @@ namespace RemoveQuestTimers
         }
     }
 
-    // ---- Change 5: report that sites have no world object timeout ----
+    // ---- Report that sites have no world object timeout ----
     [HarmonyPatch(typeof(Site), nameof(Site.HasWorldObjectTimeout), MethodType.Getter)]
     internal static class Site_HasWorldObjectTimeout_Patch
     {
