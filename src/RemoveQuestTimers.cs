@@ -26,7 +26,7 @@ namespace RemoveQuestTimers
         static RemoveQuestTimersInit()
         {
             new Harmony("dravarex.removequesttimers").PatchAll();
-            Log.Message("[RemoveQuestTimers] v1.0.1 loaded.");
+            Log.Message("[RemoveQuestTimers] v" + Version + " loaded.");
         }
     }
 
